@@ -178,10 +178,10 @@ namespace DRAVEVIO.Robotics.Processes.PickMaster
 
 			for (short i = 0; i < _pmProject.ProductTuningCollection.Count; i++)
 			{
-				_AllItems[i] = new ListViewItem();
-                _AllItems[i].ItemName = "Item";
-                _AllItems[i].Text = _pmProject.ProductTuningCollection.Item(i).Name; 
-				_arrlAllItems.Add(_AllItems[i].Text); 
+				_AllItems[_pmProject.TuningCollection.Count + i] = new ListViewItem();
+                _AllItems[_pmProject.TuningCollection.Count + i].ItemName = "Item";
+                _AllItems[_pmProject.TuningCollection.Count + i].Text = _pmProject.ProductTuningCollection.Item(i).Name; 
+				_arrlAllItems.Add(_AllItems[_pmProject.TuningCollection.Count + i].Text); 
 			}
 
 			//Properties to tune
